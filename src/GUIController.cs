@@ -28,8 +28,8 @@ public class GUIController : MonoBehaviour
     void Start()
     {
         // typeControl is hidden in the inspector, so it has to be set before Start runs. Only
-        // Accel and Buttons select a control panel.
-        if (typeControl == ControlType.Accel)
+        // Accelerometer and Buttons select a control panel.
+        if (typeControl == ControlType.Accelerometer)
         {
             curControlGui = controlTypeAccelGui;
         }

@@ -264,7 +264,7 @@ public class PlayerCar: MonoBehaviour
 	}
 	#endregion
 
-	#region collision with other Traffic Car
+	#region collision with other Traffic Car or a fuel barrel
 	void OnCollisionEnter(Collision other)
 	{
 		if(other.gameObject.tag == "TrafficCar" && !crashed)
@@ -273,6 +273,10 @@ public class PlayerCar: MonoBehaviour
 			// name through SendMessage.
 			other.gameObject.GetComponent<TrafficCar>().enabled = false;
 			gameCtrl.SendMessage("PlayerLose", "Crashed");
+		}
+		else if(other.gameObject.tag == "Barrel")
+		{
+			FindObjectOfType<ArcadeMode>().GetFuel();
 		}
 	}
 	#endregion
