@@ -251,6 +251,7 @@ public static class Program
         gui.priceLbl = Label("PriceLbl", canvas).gameObject;
         gui.buyBtn = Btn("BuyBtn", canvas);
         gui.lockIcon = Add<Image>("LockIcon", canvas).gameObject;
+        gui.moneyTxt = Label("MoneyTxt", canvas);
         gui.rateBtn = Btn("RateBtn", canvas);
         gui.tryOurGamesBtn = Btn("TryOurGamesBtn", canvas);
         foreach (string name in new[] { "PrevBtn", "NextBtn", "FreeCoinsBtn", "ConfigBtn", "VkBtn", "FbBtn", "PlayBtn", "ExitBtn" })
@@ -359,6 +360,7 @@ public static class Program
         gui.controlTypeBtnsGui = Obj("ButtonControls", canvas, false);
         gui.playerLoseGui = Obj("LosePanel", canvas, false);
         gui.playerLoseMsg = Label("LoseMsg", gui.playerLoseGui.transform);
+        gui.moneyTxt = Label("MoneyTxt", canvas);
         stats.sumStatsTxt = Label("SumStatsTxt", gui.playerLoseGui.transform);
         foreach (GameObject panel in new[] { gui.pauseGui, gui.playerLoseGui })
         {

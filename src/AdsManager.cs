@@ -158,7 +158,7 @@ public class AdsManager : MonoBehaviour
 
     public void ShowMoreGames()
     {
-
+        Application.OpenURL("https://play.google.com/store/apps/developer?id=Calbetor+Games");
     }
 
     public bool ShowAdsReward()
@@ -169,17 +169,15 @@ public class AdsManager : MonoBehaviour
         switch (curAdsV4VCId)
         {
             case Ads.Chartboost:
-                if (!ShowChartboostReward())
-                    if (!ShowUnityReward())
-                        Debug.Log("Fail");
+                result = ShowChartboostReward() || ShowUnityReward();
                 break;
 
             case Ads.UnityAds:
-                if (!ShowUnityReward())
-                    if (!ShowChartboostReward())
-                        Debug.Log("Fail");
+                result = ShowUnityReward() || ShowChartboostReward();
                 break;
         }
+        if (!result)
+            Debug.Log("Fail");
         return result;
     }
 
@@ -209,12 +207,16 @@ public class AdsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Coins are granted through the GarageControllerNew found in the scene.
+    /// Coins are granted through the GarageControllerNew found in the scene, or else through the
+    /// GarageController.
     /// </summary>
     void Reward()
     {
         GarageControllerNew garageController = GameObject.FindObjectOfType<GarageControllerNew>();
-        garageController.Reward();
+        if (garageController)
+            garageController.Reward();
+        else
+            GameObject.FindObjectOfType<GarageController>().FreeCoinsReward();
     }
 
     void HandleChartboostdidCompleteRewardedVideo(ChartboostSDK.CBLocation location, int reward)

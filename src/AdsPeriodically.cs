@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a location and timing settings set in the inspector.
+/// Asks AdsManager for an ad at loc every timeToShowAds seconds, and at once when showImmediate is
+/// set.
 /// </summary>
 public class AdsPeriodically : MonoBehaviour
 {
@@ -12,10 +13,27 @@ public class AdsPeriodically : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        initTimeToShowAds = timeToShowAds;
+        if (showImmediate)
+            ShowAds();
     }
 
     // Update is called once per frame
     void Update()
     {
+        timeToShowAds -= Time.deltaTime;
+        if (timeToShowAds <= 0)
+        {
+            ShowAds();
+            timeToShowAds = initTimeToShowAds;
+        }
+    }
+
+    void ShowAds()
+    {
+        if (AdsManager.Instance)
+        {
+            AdsManager.Instance.ShowAds(loc);
+        }
     }
 }

@@ -22,7 +22,7 @@ public class GUIController : MonoBehaviour
 
     GameObject curControlGui;
 
-    Text moneyTxt;
+    public Text moneyTxt;
 
     // Use this for initialization
     void Start()

@@ -35,7 +35,7 @@ public class GarageController: MonoBehaviour
 	void Start ()
     {
         // The saved index is used as it is and must be below cars.Length.
-        selCarIndex = PlayerPrefs.GetInt("SelectedCarNum", 0);
+        selCarIndex = PlayerPrefs.GetInt("Car", 0);
 
         curCarIndex = selCarIndex;
         ShowCar(curCarIndex);
@@ -92,7 +92,7 @@ public class GarageController: MonoBehaviour
 	public void OnBtnSelect()
 	{
 		selCarIndex = curCarIndex;	
-		PlayerPrefs.SetInt("SelectedCarNum", selCarIndex);
+		PlayerPrefs.SetInt("Car", selCarIndex);
 		
 		ShowCar(curCarIndex);
     }

@@ -161,13 +161,16 @@ public class GameTests : Scene
     {
         Load("MainMenu");
         Host.Run(10.1f);
+        PlayerPrefs.SetInt("Money", 100);
         Load("Game");
         Host.Frame();
+        Assert.Equal("Coins: 100", Text("MoneyTxt"));
         GameObject car = TrafficCars.First(c => c.transform.position.x > 0);
         Player.position = car.transform.position;
         Host.Frame();
         Assert.Equal("Crashed", Text("LoseMsg"));
-        Assert.Contains("Score", Text("SumStatsTxt"));
+        Assert.Contains("Score: " + (PlayerPrefs.GetInt("Money") - 100), Text("SumStatsTxt"));
+        Assert.Equal("Coins: " + PlayerPrefs.GetInt("Money"), Text("MoneyTxt"));
         Assert.False(car.GetComponent<TrafficCar>().enabled);
         Assert.True(Time.timeScale < 0.001f);
         Assert.Contains("Chartboost interstitial: Default", Host.Output);
