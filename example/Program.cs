@@ -211,7 +211,7 @@ public static class Program
         TrafficCar car = Add<TrafficCar>(name);
         car.gameObject.tag = "TrafficCar";
         car.speed = speed;
-        car.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2.5f, length);
+        car.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.8f, 2.5f, length);
         Add<DisableCar>("Body", car.transform);
         return car.gameObject;
     }
@@ -349,7 +349,9 @@ public static class Program
         game.carPrefabName = new[] { "Sedan", "Coupe", "Sport" };
         game.startPoint = Obj("StartPoint").transform;
         game.startPoint.position = new Vector3(1.8f, 0, 0);
-        game.mainLight = Add<Light>("Light").gameObject;
+        Light light = Add<Light>("Light");
+        light.shadows = LightShadows.Hard;
+        game.mainLight = light.gameObject;
         game.SpawnDistanceMin = 40;
         game.SpawnDistanceMax = 80;
 

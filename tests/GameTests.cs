@@ -91,7 +91,7 @@ public class GameTests : Scene
         Transform[] blocks = new[] { 1, 2, 3 }.Select(i => Find("BambooBlock" + i + "(Clone)").transform).ToArray();
         Assert.Equal(new[] { 0f, 100f, 200f }, blocks.Select(b => b.position.z));
         Send("set_Accelerate", "true");
-        while (Player.position.z < 180)
+        for (int frame = 0; frame < 1000 && Player.position.z < 180; frame++)
             Host.Frame();
         Host.Frame();
         Assert.Equal(new[] { 300f, 400f, 200f }, blocks.Select(b => b.position.z));
@@ -114,7 +114,7 @@ public class GameTests : Scene
         Host.Reset();
         Load("Game");
         Send("set_Accelerate", "true");
-        while (Player.position.z < 170)
+        for (int frame = 0; frame < 1000 && Player.position.z < 170; frame++)
             Host.Frame();
         Assert.InRange(TrafficCars.Count(car => car.transform.position.x < 0), 3, 5);
         Assert.InRange(TrafficCars.Count(car => car.transform.position.x > 0), 2, 3);
