@@ -23,6 +23,8 @@ public class GUIController : MonoBehaviour
     GameObject curControlGui;
 
     public Text moneyTxt;
+    Color moneyColor;   // the colour the money text returns to after a flash
+    int flashes;        // flashes still running
 
     // Use this for initialization
     void Start()
@@ -68,14 +70,17 @@ public class GUIController : MonoBehaviour
     }
 
     /// <summary>
-    /// Swaps in clr for one second, then puts back the color that was read at the start.
+    /// Swaps in clr until one second after the last call, then puts back the color read before
+    /// the first.
     /// </summary>
     IEnumerator ChangeColor(Color clr)
     {
-        Color tmpColor = moneyTxt.color;
+        if (flashes++ == 0)
+            moneyColor = moneyTxt.color;
         moneyTxt.color = clr;
         yield return new WaitForSeconds(1);
-        moneyTxt.color = tmpColor;
+        if (--flashes == 0)
+            moneyTxt.color = moneyColor;
     }
 
     public void ShowPlayerLose(string msg)

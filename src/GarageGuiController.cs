@@ -25,6 +25,8 @@ public class GarageGuiController : MonoBehaviour
     public Image selectedButtons;
     public Toggle toggleShadows;
     public Text moneyTxt;
+    Color moneyColor;   // the colour the money text returns to after a flash
+    int flashes;        // flashes still running
 
     public GameObject rateBtn;
     public GameObject tryOurGamesBtn;
@@ -80,17 +82,19 @@ public class GarageGuiController : MonoBehaviour
 	public void ShowMoney(string message, Color clr)
 	{
 		moneyTxt.text = message;
-		// The colour reverts after one second of scaled time, to the colour read when the
-		// coroutine started.
+		// The colour reverts one second of scaled time after the last call, to the colour read
+		// before the first.
 		StartCoroutine("ChangeColor", clr);
 	}
 	
 	IEnumerator ChangeColor(Color clr)
 	{
-		Color tmpColor = moneyTxt.color;
+		if (flashes++ == 0)
+			moneyColor = moneyTxt.color;
 		moneyTxt.color = clr;
 		yield return new WaitForSeconds(1);
-		moneyTxt.color = tmpColor;
+		if (--flashes == 0)
+			moneyTxt.color = moneyColor;
 	}
 	
 	/// <summary>

@@ -116,6 +116,7 @@ public class MouseOrbitImproved : MonoBehaviour
 					{
 						distance -= Vector2.Distance(touch1.deltaPosition, touch2.deltaPosition) * pinchSpeed * 0.1f;
 					}
+					distance = Mathf.Clamp(distance, minDistance, maxDistance);
 					lastDist = curDist;
 					
 					ManualRotate();

@@ -134,7 +134,7 @@ public class PlayerCar: MonoBehaviour
 		speed = Mathf.Clamp(speed, veryLowSpeed, maxSpeed);
 		
 		//move the car forward, depending on its speed
-		position = Vector3.MoveTowards(position, position + Vector3.forward, direction * speed * delta);
+		position += Vector3.forward * (direction * speed * delta);
 		
 		//horizontal movement, depending on the steering
 		position.x -= hor * carSpeedHor * delta;
@@ -157,12 +157,12 @@ public class PlayerCar: MonoBehaviour
 		verticalLeanRate = Mathf.Clamp(verticalLeanRate, -1f, 1f);
 		
 		//skew case chassis horizontally and turning, depending on which way you randomly
-		if(hor > 0.1f && position.x != maxPos * direction)
+		if(hor > 0.1f && position.x != -maxPos)
 		{
 			horizontalLeanRate += delta;
 			turnLeanRate += delta * 5;
 		}
-		else if(hor < -0.1f && position.x != -maxPos * direction)
+		else if(hor < -0.1f && position.x != maxPos)
 		{
 			horizontalLeanRate -= delta;
 			turnLeanRate -= delta * 5;
@@ -212,7 +212,7 @@ public class PlayerCar: MonoBehaviour
 	#region wheels rotation
 	void Wheels()
 	{
-		Quaternion rotation = Quaternion.Euler(wheelsTransform.localRotation.x, turnLean, wheelsTransform.localRotation.z);
+		Quaternion rotation = Quaternion.Euler(wheelsTransform.localEulerAngles.x, turnLean, wheelsTransform.localEulerAngles.z);
 		wheelsTransform.localRotation = rotation;
 		
 		//front wheels - slope
@@ -272,6 +272,7 @@ public class PlayerCar: MonoBehaviour
 			// Disables the hit car's TrafficCar component. The game-over step is reached by method
 			// name through SendMessage.
 			other.gameObject.GetComponent<TrafficCar>().enabled = false;
+			crashed = true;
 			gameCtrl.SendMessage("PlayerLose", "Crashed");
 		}
 		else if(other.gameObject.tag == "Barrel")

@@ -204,6 +204,7 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
 
         /// <summary>Keeps the world position and rotation.</summary>

@@ -199,10 +199,14 @@ public class MenuTests : Scene
         Host.Run(1);
         Assert.True(camera.eulerAngles.y > yaw + 1);
         Assert.Equal(1.5f, (camera.position - target.position).magnitude, 3);
-        Program.Pinch(50);
-        Assert.Equal(2f, (camera.position - target.position).magnitude, 3);
         Program.Pinch(-50);
+        Assert.Equal(1f, (camera.position - target.position).magnitude, 3);
+        Program.Pinch(50);
         Assert.Equal(1.5f, (camera.position - target.position).magnitude, 3);
+        Program.Pinch(50);
+        Assert.Equal(1.5f, (camera.position - target.position).magnitude, 3);
+        Program.Pinch(-500);
+        Assert.Equal(0.5f, (camera.position - target.position).magnitude, 3);
     }
 
     [Fact]
