@@ -31,16 +31,6 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 
-        /// <summary>Unity's rule: a negative maxDistanceDelta moves away from the target.</summary>
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 to = target - current;
-            float dist = to.magnitude;
-            if (dist <= maxDistanceDelta || dist == 0)
-                return target;
-            return current + to * (maxDistanceDelta / dist);
-        }
-
         public override string ToString() { return string.Format("({0:0.00}, {1:0.00}, {2:0.00})", x, y, z); }
     }
 
