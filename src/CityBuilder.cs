@@ -53,9 +53,9 @@ public class CityBuilder : MonoBehaviour
 
     void BuildCity()
     {
-        Transform newСity = cityBlock[curIndexBlock].transform;
-        newСity.position = curOffsetV3;
-        newСity.gameObject.SetActive(true);
+        Transform newCity = cityBlock[curIndexBlock].transform;
+        newCity.position = curOffsetV3;
+        newCity.gameObject.SetActive(true);
         // Each block goes one length further along direction; for example, length 100 on a
         // reversed track gives z = 0, -100, -200.
         curOffsetV3 += direction * new Vector3(0, 0, cityBlockLength);

@@ -160,18 +160,18 @@ public class GameController: MonoBehaviour
 
 	void InitPlayer()
 	{
-		int caindex;
+		int carIndex;
 
 		if(!testing.isTest)
-			caindex = PlayerPrefs.GetInt("Car", 0);
+			carIndex = PlayerPrefs.GetInt("Car", 0);
 		else
-			caindex = testing.car;
+			carIndex = testing.car;
 
 		// An index past the end of carPrefabName resets to the first car and is saved.
-		if(caindex >= carPrefabName.Length)
+		if(carIndex >= carPrefabName.Length)
 		{
-			caindex = 0;
-            PlayerPrefs.SetInt("Car", caindex);
+			carIndex = 0;
+            PlayerPrefs.SetInt("Car", carIndex);
 		}
 
         if (carPrefabName.Length > 0)
@@ -179,12 +179,12 @@ public class GameController: MonoBehaviour
             //Create Player Car
             try
             {
-                curCar = (GameObject)Instantiate(Resources.Load("Cars/" + carPrefabName[caindex]), startPoint.position, startPoint.rotation);
+                curCar = (GameObject)Instantiate(Resources.Load("Cars/" + carPrefabName[carIndex]), startPoint.position, startPoint.rotation);
                 curCar.SetActive(true);
             }
             catch
             {
-                Debug.LogError("Car prefab with name " + carPrefabName[caindex] + " not finded in Resource folder");
+                Debug.LogError("Car prefab with name " + carPrefabName[carIndex] + " not finded in Resource folder");
             }
         }
     }

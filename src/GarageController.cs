@@ -160,9 +160,9 @@ public class GarageController: MonoBehaviour
 
 	bool IsCarLocked()
 	{
-        int opend = PlayerPrefs.GetInt("Car" + curCarIndex + "Open", 0);
+        int opened = PlayerPrefs.GetInt("Car" + curCarIndex + "Open", 0);
 		
-		if(opend == 0)
+		if(opened == 0)
 			return true;
 		else
 			return false;
