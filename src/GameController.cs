@@ -317,7 +317,7 @@ public class GameController: MonoBehaviour
 	void InitShadows()
 	{
 		// Shadows default to on (1). Any stored value other than 1 means off.
-		shadowsInt = (int)PlayerPrefs.GetInt("Shadows", 1);
+		shadowsInt = PlayerPrefs.GetInt("Shadows", 1);
 		shadows = shadowsInt == 1 ? true : false;
 
 		if(shadows)

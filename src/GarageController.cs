@@ -222,8 +222,7 @@ public class GarageController: MonoBehaviour
 	{
 		if(vkLink != string.Empty && !vkLink.Equals(string.Empty))
         {
-			string url = vkLink;
-			Application.OpenURL(url);
+			Application.OpenURL(vkLink);
 		}
 		else
 		{
@@ -235,8 +234,7 @@ public class GarageController: MonoBehaviour
 	{
 		if(fbLink != string.Empty && !fbLink.Equals(string.Empty))
         {
-			string url = fbLink;
-			Application.OpenURL(url);
+			Application.OpenURL(fbLink);
 		}
 		else
 		{
@@ -294,7 +292,7 @@ public class GarageController: MonoBehaviour
 
     void LoadShadowsSettings()
     {
-        shadowsInt = (int)PlayerPrefs.GetInt("Shadows", 1);
+        shadowsInt = PlayerPrefs.GetInt("Shadows", 1);
         shadows = shadowsInt == 1 ? true : false;
 
         guiCtrl.toggleShadows.isOn = shadows;
