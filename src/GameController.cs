@@ -144,8 +144,8 @@ public class GameController: MonoBehaviour
 		else
 			curGameDirection = (GameDirection)testing.direction;
 		
-		// A stored value above 3 falls back to FF and is saved.
-		if((int)curGameDirection > 3)
+		// A stored value above BB falls back to FF and is saved.
+		if(curGameDirection > GameDirection.BB)
 		{
 			curGameDirection = GameDirection.FF;
 			PlayerPrefs.SetInt("GameDirection", (int)curGameDirection);
